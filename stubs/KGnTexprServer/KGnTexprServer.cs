@@ -153,8 +153,8 @@ namespace KGnTexprServer
 
         public static void Main(string[] args)
         {
-            Abrir(int.Parse(args[0]));
-            Console.WriteLine("Escuchando en net.tcp://localhost:" + args[0] + "/IKGnTexprWCF");
+            var host = Abrir(int.Parse(args[0]));
+            Console.WriteLine("Escuchando en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
