@@ -51,11 +51,7 @@ namespace KGnTexprBD
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (value == null)
-                    return DBNull.Value;
-                else
-                    return value;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -457,9 +453,6 @@ namespace KGnTexprBD
                 object[] lDataIN1;
                 object[] lDataOUT1;
                 int lResult1;
-            object[] lDataIN2;
-            object[] lDataOUT2;
-            int lResult2;
             try
             {
                 lDataIN = (object[])pDataIN;
@@ -483,10 +476,7 @@ namespace KGnTexprBD
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                lDataIN2 = (object[])pDataIN;
-                lResult2 = com.EjecutarSQL(lDataIN2, out lDataOUT2, out pStError);
-                pDataOUT = (object)lDataOUT2;
-                return lResult2;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

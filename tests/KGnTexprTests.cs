@@ -151,24 +151,32 @@ namespace KGnTexprBD.Tests
         [Fact]
         public void Caido_el_servidor_avisa_y_al_volver_ingresa_de_nuevo_y_repite()
         {
-            object lDataOut;
+            object lDataOut, lOwner = null, lParams = "x";
             string lError;
-            var lOtro = new KGnTexpr();
-            var lTercero = new KGnTexpr();
-            lOtro.Set_Appserver("localhost", g_puerto);
-            lTercero.Set_Appserver("localhost", g_puerto);
-            foreach (var lServer in new[] { g_server, lOtro, lTercero })
+            int lRecs, lErrores;
+            var lOtros = new[] { new KGnTexpr(), new KGnTexpr(), new KGnTexpr(), new KGnTexpr() };
+            foreach (var lServer in lOtros)
+                lServer.Set_Appserver("localhost", g_puerto);
+            foreach (var lServer in new[] { g_server, lOtros[0], lOtros[1], lOtros[2], lOtros[3] })
                 Ingresar(lServer, "ana", out lDataOut, out lError);
             g_host.Close();
 
-            Assert.Equal(0, Ingresar(lOtro, "ana", out lDataOut, out lError));
+            Assert.Equal(0, Ingresar(lOtros[0], "ana", out lDataOut, out lError));
             Assert.NotEqual("", lError);
-            var lEx = Assert.Throws<COMException>(() => lTercero.AS_GetProviderNames());
+            var lEx = Assert.Throws<COMException>(() => lOtros[1].AS_GetProviderNames());
             Assert.Contains("El tiempo de inactividad ha sido superado", lEx.Message);
 
             g_host = KGnTexprServer.Program.Abrir(int.Parse(g_puerto));
-            Assert.Equal(0, g_server.EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
-            Assert.Equal(new object[] { "select 1" }, (object[])lDataOut);
+            g_server.AS_GetRecords("dspClientes", -1, out lRecs, 0, "", ref lParams, ref lOwner);
+            Assert.Equal("x", lOwner);
+            // Una escritura que agota el tiempo no se repite: avisa, y el canal nuevo queda listo.
+            lEx = Assert.Throws<COMException>(() => lOtros[2].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
+            Assert.Contains("El tiempo de inactividad ha sido superado", lEx.Message);
+            Assert.Equal(0, lOtros[2].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
+            Assert.Throws<COMException>(() => lOtros[3].AS_ApplyUpdates("dspClientes", g_paquete, 0, out lErrores, ref lOwner));
+            Assert.Equal("", lOtros[3].AS_GetProviderNames());
+            lOtros[2].Dispose();
+            lOtros[3].Dispose();
         }
 
         [Fact]
