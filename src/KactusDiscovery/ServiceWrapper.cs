@@ -11,7 +11,7 @@ namespace KactusDiscovery
         // valueA: máquina del servidor de aplicaciones, valueB: su puerto TCP
         public ServiceWrapper(string valueA, string valueB)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
             channel = factory.CreateChannel();
         }

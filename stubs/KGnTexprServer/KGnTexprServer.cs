@@ -143,7 +143,7 @@ namespace KGnTexprServer
         public static ServiceHost Abrir(int puerto)
         {
             var host = new ServiceHost(new KGnTexprWCF());
-            host.AddServiceEndpoint(typeof(IKGnTexprWCF), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IKGnTexprWCF), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + puerto + "/IKGnTexprWCF");
             host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();
