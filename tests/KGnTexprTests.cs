@@ -153,12 +153,14 @@ namespace KGnTexprBD.Tests
         {
             object lDataOut, lOwner = null, lParams = "x";
             string lError;
-            int lRecs, lErrores;
+            int lRecs;
             var lOtros = new[] { new KGnTexpr(), new KGnTexpr(), new KGnTexpr(), new KGnTexpr() };
+            Ingresar(g_server, "ana", out lDataOut, out lError);
             foreach (var lServer in lOtros)
+            {
                 lServer.Set_Appserver("localhost", g_puerto);
-            foreach (var lServer in new[] { g_server, lOtros[0], lOtros[1], lOtros[2], lOtros[3] })
                 Ingresar(lServer, "ana", out lDataOut, out lError);
+            }
             g_host.Close();
 
             Assert.Equal(0, Ingresar(lOtros[0], "ana", out lDataOut, out lError));
@@ -167,14 +169,14 @@ namespace KGnTexprBD.Tests
             Assert.Contains("El tiempo de inactividad ha sido superado", lEx.Message);
 
             g_host = KGnTexprServer.Program.Abrir(int.Parse(g_puerto));
-            g_server.AS_GetRecords("dspClientes", -1, out lRecs, 0, "", ref lParams, ref lOwner);
+            lOtros[2].AS_GetRecords("dspClientes", -1, out lRecs, 0, "", ref lParams, ref lOwner);
             Assert.Equal("x", lOwner);
             // Una escritura que agota el tiempo no se repite: avisa, y el canal nuevo queda listo.
-            lEx = Assert.Throws<COMException>(() => lOtros[2].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
+            lEx = Assert.Throws<COMException>(() => lOtros[3].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
             Assert.Contains("El tiempo de inactividad ha sido superado", lEx.Message);
-            Assert.Equal(0, lOtros[2].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
-            Assert.Throws<COMException>(() => lOtros[3].AS_ApplyUpdates("dspClientes", g_paquete, 0, out lErrores, ref lOwner));
-            Assert.Equal("", lOtros[3].AS_GetProviderNames());
+            Assert.Equal(0, lOtros[3].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
+            Assert.Throws<COMException>(() => Guardar("dspClientes"));
+            Assert.Equal("", g_server.AS_GetProviderNames());
             lOtros[2].Dispose();
             lOtros[3].Dispose();
         }
