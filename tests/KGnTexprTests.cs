@@ -175,6 +175,7 @@ namespace KGnTexprBD.Tests
             lEx = Assert.Throws<COMException>(() => lOtros[3].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
             Assert.Contains("El tiempo de inactividad ha sido superado", lEx.Message);
             Assert.Equal(0, lOtros[3].EjecutarSQL(new object[] { "select 1" }, out lDataOut, out lError));
+            Assert.Equal(new object[] { "select 1" }, (object[])lDataOut);
             Assert.Throws<COMException>(() => Guardar("dspClientes"));
             Assert.Equal("", g_server.AS_GetProviderNames());
             lOtros[2].Dispose();
