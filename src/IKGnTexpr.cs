@@ -6,7 +6,7 @@ namespace KGnTexprBD
     [Guid("A659D22B-57E7-4793-91B5-39F12146F137")]
     public interface IKGnTexpr
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();

@@ -16,8 +16,8 @@ namespace KGnTexprBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         #endregion
         #region Declaración del mensaje cuando la reconexion a Appserver falla
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
@@ -489,18 +489,18 @@ namespace KGnTexprBD
         private void InicializaServer()
         {
 
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             
             if(ProgramLogin(g_data_in, out g_data_out, out g_Txterror)==1)
                 throw new COMException(g_Txterror);
         }
         #endregion
-        #region Set_Appserver(string valueA, string valueB)
-        public void Set_Appserver(string valueA, string valueB)
+        #region Set_Appserver(string pStServidor, string pStPuerto)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<ServiceReference.IKGnTexprWCF>(valueA,valueB).Channel;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            com = new ServiceWrapper<ServiceReference.IKGnTexprWCF>(pStServidor,pStPuerto).Channel;
 
         }
         #endregion

@@ -7,12 +7,11 @@ namespace KactusDiscovery
         #region Declaración de variables
         private readonly T channel;
         #endregion
-        #region ServiceWrapper(string valueA, string valueB)
-        // valueA: máquina del servidor de aplicaciones, valueB: su puerto TCP
-        public ServiceWrapper(string valueA, string valueB)
+        #region ServiceWrapper(string pStServidor, string pStPuerto)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name));
             channel = factory.CreateChannel();
         }
         #endregion
