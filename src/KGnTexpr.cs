@@ -253,7 +253,7 @@ namespace KGnTexprBD
                 object[] lData2;
                 int lRes = com.ProgramLogin(lData, out lData2, out p_txtError);
 
-                p_data_out = (object)lData2;
+                p_data_out = lData2;
                 return lRes;
               
             }
@@ -263,13 +263,13 @@ namespace KGnTexprBD
             }
             catch (CommunicationException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 0;
             }
             catch (TimeoutException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 0;
             }
@@ -292,7 +292,7 @@ namespace KGnTexprBD
             {
                 object[] data;
                 int lRes = com.Generic(lData, out data);
-                pDataOUT= (object)data;
+                pDataOUT= data;
                 return lRes;
             }
             catch (FaultException ex)
@@ -368,7 +368,7 @@ namespace KGnTexprBD
                 object[] lArrPrograma = (object[])pArrPrograma;
                 object[] lDataOUT;
                 com.BuscarPathProgramaArreglo(lArrPrograma, pStParams, pStTipUsua, pStCodUsua, out lDataOUT);
-                pDataOUT = (object)lDataOUT;
+                pDataOUT = lDataOUT;
             }
             catch (FaultException ex)
             {
@@ -457,7 +457,7 @@ namespace KGnTexprBD
             {
                 lDataIN = (object[])pDataIN;
                 lResult = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
-                pDataOUT = (object)lDataOUT;
+                pDataOUT = lDataOUT;
                 return lResult;
             }
             catch (FaultException ex)
@@ -469,7 +469,7 @@ namespace KGnTexprBD
                 InicializaServer();
                 lDataIN1 = (object[])pDataIN;
                 lResult1 = com.EjecutarSQL(lDataIN1, out lDataOUT1, out pStError);
-                pDataOUT = (object)lDataOUT1;
+                pDataOUT = lDataOUT1;
                 return lResult1;
                 
             }
@@ -521,8 +521,8 @@ namespace KGnTexprBD
                 }
                 else
                 {
-                    ((ICommunicationObject)((IClientChannel)com)).Close();
-                };
+                    ((IClientChannel)com).Close();
+                }
         }
         #endregion
     }
