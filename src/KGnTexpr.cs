@@ -395,8 +395,7 @@ namespace KGnTexprBD
             try
             {
                 object[] lDataIN = (object[])pDataIN;
-                int lResult = com.GenerarRMT(lDataIN);
-                return lResult;
+                return com.GenerarRMT(lDataIN);
             }
             catch (FaultException ex)
             {
@@ -445,14 +444,9 @@ namespace KGnTexprBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            
-                
-                object[] lDataIN;
-                object[] lDataOUT;
-                int lResult;
-                object[] lDataIN1;
-                object[] lDataOUT1;
-                int lResult1;
+            object[] lDataIN;
+            object[] lDataOUT;
+            int lResult;
             try
             {
                 lDataIN = (object[])pDataIN;
