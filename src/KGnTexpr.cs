@@ -249,11 +249,11 @@ namespace KGnTexprBD
             try
             {
                 this.g_data_in = p_data_in;
-                object[] lData = (object[])p_data_in;
-                object[] lData2;
-                int lRes = com.ProgramLogin(lData, out lData2, out p_txtError);
+                object[] lDataIN = (object[])p_data_in;
+                object[] lDataOUT;
+                int lRes = com.ProgramLogin(lDataIN, out lDataOUT, out p_txtError);
 
-                p_data_out = lData2;
+                p_data_out = lDataOUT;
                 return lRes;
               
             }
@@ -461,11 +461,10 @@ namespace KGnTexprBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                lDataIN1 = (object[])pDataIN;
-                lResult1 = com.EjecutarSQL(lDataIN1, out lDataOUT1, out pStError);
-                pDataOUT = lDataOUT1;
-                return lResult1;
-                
+                lDataIN = (object[])pDataIN;
+                lResult = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
+                pDataOUT = lDataOUT;
+                return lResult;
             }
             catch (TimeoutException ex)
             {
