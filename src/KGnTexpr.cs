@@ -242,7 +242,7 @@ namespace KGnTexprBD
         }
         #endregion
         #endregion
-        #region Funciones del Appserver
+        #region Funciones de Kactus
         public int ProgramLogin(object p_data_in, out Object p_data_out, out string p_txtError)
         {
             
