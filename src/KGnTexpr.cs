@@ -15,7 +15,7 @@ namespace KGnTexprBD
         private ServiceReference.IKGnTexprWCF com;
         private object g_data_in;
         private object g_data_out;
-        private string g_Txterror;
+        private string g_txtError;
         private string g_servidor;
         private string g_puerto;
         #endregion
@@ -484,8 +484,8 @@ namespace KGnTexprBD
 
             Set_Appserver(g_servidor, g_puerto);
             
-            if(ProgramLogin(g_data_in, out g_data_out, out g_Txterror)==1)
-                throw new COMException(g_Txterror);
+            if(ProgramLogin(g_data_in, out g_data_out, out g_txtError)==1)
+                throw new COMException(g_txtError);
         }
         #endregion
         #region Set_Appserver(string pStServidor, string pStPuerto)
